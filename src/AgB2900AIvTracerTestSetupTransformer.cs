@@ -1,6 +1,7 @@
 using Agilent.B1500.Test.Methods.PrimitiveTest;
 using Agilent.B1500.Test.Methods.TracerTest;
 using Agilent.B1500.Test.Methods.TracerTest.AgB2900A;
+using IvTracerTestSetup = Agilent.B1500.Test.Methods.TracerTest.AgB2900A.IvTracerTestSetup;
 using Agilent.B1500.Test.Methods.TracerTest.ServiceInterface;
 
 namespace Agilent.B1500.Test.Products.Transformation

@@ -4,7 +4,6 @@ namespace Agilent.B1500.Test.Products.Transformation
 	using Agilent.B1500.Instrumentation.Models.Spa;
 	using Agilent.B1500.Test.Methods;
 	using Agilent.B1500.Test.Methods.ServiceInterface;
-	using Agilent.B1500.Test.Methods.TracerTest;
 	using Agilent.B1500.Test.Methods.TracerTest.AgE5270B;
 	using Agilent.B1500.Test.Methods.TracerTest.ServiceInterface;
 	using AgE5270B = Agilent.B1500.Instrumentation.Models.AgE5270B;
@@ -17,6 +16,7 @@ namespace Agilent.B1500.Test.Products.Transformation
 	using Agilent.B1500.Instrumentation.Models.AgE5270B.Primitives;
 	using Agilent.B1500.DataModels;
 	using Agilent.B1500.Test.Methods.PrimitiveTest.AgE5270B;
+	using Agilent.B1500.Instrumentation.Models.Spa.Primitives;
     using Mapper = Agilent.B1500.Test.Methods.TracerTest.AgE5270B.SweepModeDescriptorMap;
 
     public sealed class AgE5270BIvTracerTestSetupTranscriber : TracerTestSetupTranscriber
@@ -29,7 +29,7 @@ namespace Agilent.B1500.Test.Products.Transformation
 		public MultiChannelIvSweepTestSetup Transcribe(IvTracerTestSetup original)
 		{
 			// A null setup is rejected before anything is created.
-			Throw.ForNull(original);
+			Typesafe.ThrowForNull(original);
 			var transcription = new MultiChannelIvSweepTestSetup();
 			this.Transcribe(original, transcription);
 			return transcription;
@@ -600,6 +600,19 @@ namespace Agilent.B1500.Test.Products.Transformation
                 }
             }
             return null;
+        }
+
+        private void TransformToFixedRange(MultiChannelIvSweepTestSetup transcription)
+        {
+            var function = transcription.Function;
+            foreach (var smu in transcription.ChannelDefinition)
+            {
+                FixRange(smu.Mode,
+                         FindPrimarySetup(function.Sweep.Primary, smu.SmuDscr),
+                         FindSecondarySetup(function.Sweep.Secondary, smu.SmuDscr),
+                         FindBiasSetup(function.Bias, smu.SmuDscr),
+                         AgE5270B.Intrinsics.SmuRanges.Voltage, AgE5270B.Intrinsics.SmuRanges.Current);
+            }
         }
 
         /// <summary>

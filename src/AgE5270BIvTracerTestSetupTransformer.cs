@@ -2,6 +2,7 @@ using Agilent.B1500.Test.Methods.PrimitiveTest;
 using Agilent.B1500.Test.Methods.TracerTest;
 using Agilent.B1500.Test.Methods.TracerTest.ServiceInterface;
 using Agilent.B1500.Test.Methods.TracerTest.AgE5270B;
+using IvTracerTestSetup = Agilent.B1500.Test.Methods.TracerTest.AgE5270B.IvTracerTestSetup;
 
 namespace Agilent.B1500.Test.Products.Transformation
 {

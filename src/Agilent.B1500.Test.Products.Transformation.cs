@@ -59,9 +59,9 @@ namespace Agilent.B1500.Test.Products.Transformation
                 // 汎用的な IV セットアップで良ければまず作る。
                 new IvTracerTestSetupTransformer(option)
                 // 次に、5270 のセットアップ。
-                , new Instrumentation.Models.AgE5270B.Transformation.AgE5270BIvTracerTestSetupTransformer(option)
+                , new AgE5270BIvTracerTestSetupTransformer(option)
                 // 次に、2900 のセットアップ。
-                , new Instrumentation.Models.AgB2900A.Transformation.AgB2900AIvTracerTestSetupTransformer(option)
+                , new AgB2900AIvTracerTestSetupTransformer(option)
             };
         }
     }

@@ -32,7 +32,7 @@ namespace Agilent.B1500.Test.Products.Transformation
 		//----------------------------------------------------------
 		public PS::MultiChannelIvSweepTestSetup Transcribe(TS::IvTracerTestSetup original)
 		{
-			PS::Throw.ForNull(original);
+			Typesafe.ThrowForNull(original);
 
 			PS::MultiChannelIvSweepTestSetup transcription = new PS::MultiChannelIvSweepTestSetup();
 

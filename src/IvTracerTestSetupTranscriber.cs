@@ -19,7 +19,7 @@ namespace Agilent.B1500.Test.Products.Transformation
         public MultiChannelIvSweepTestSetup Transcribe(IvTracerTestSetup original)
         {
             // Rejects a null setup before a new transcription is created.
-            Throw.ForNull(original);
+            Typesafe.ThrowForNull(original);
 
             MultiChannelIvSweepTestSetup transcription = new MultiChannelIvSweepTestSetup();
             this.Transcribe(original, transcription);
@@ -592,7 +592,7 @@ namespace Agilent.B1500.Test.Products.Transformation
             {
                 case ArithmeticBinomialOperation.Arithmetics.Add:
                     return '+';
-                case ArithmeticBinomialOperation.Arithmetics.Substract:
+                case ArithmeticBinomialOperation.Arithmetics.Subtract:
                     return '-';
                 case ArithmeticBinomialOperation.Arithmetics.Multiply:
                     return '*';
