@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Agilent.B1500.Analysis.Methods.ServiceInterface;
 using Agilent.B1500.DataModels;
@@ -33,33 +34,21 @@ namespace Transformation.Tests
         public static IvTracerTestSetup Generic(params (string Unit, SmuOutputMode Mode, SmuOutputFunction Function)[] rows)
         {
             var setup = new IvTracerTestSetup { Profile = new TracerTestSetupProfile { Name = "IdVd" } };
-            foreach (var row in Rows(rows))
-            {
-                setup.Tracer.ChannelConfiguration.Add(new SmuChannelAssignment { Unit = SmuDescriptor.Parse(row.Unit), IName = "I" + row.Unit, VName = "V" + row.Unit, Mode = row.Mode, Function = row.Function });
-            }
-            Fill(setup.Tracer);
+            Fill(setup.Tracer, rows, (unit, mode, function) => new SmuChannelAssignment { Unit = SmuDescriptor.Parse(unit), IName = "I" + unit, VName = "V" + unit, Mode = mode, Function = function });
             return setup;
         }
 
         public static E5270B.IvTracerTestSetup AgE5270B(params (string Unit, SmuOutputMode Mode, SmuOutputFunction Function)[] rows)
         {
             var setup = new E5270B.IvTracerTestSetup();
-            foreach (var row in Rows(rows))
-            {
-                setup.Tracer.ChannelConfiguration.Add(new E5270B.SmuChannelAssignment { Unit = Agilent.B1500.Instrumentation.Models.AgE5270B.Primitives.ServiceInterface.SmuDescriptor.Parse(row.Unit), Mode = row.Mode, Function = row.Function });
-            }
-            Fill(setup.Tracer);
+            Fill(setup.Tracer, rows, (unit, mode, function) => new E5270B.SmuChannelAssignment { Unit = Agilent.B1500.Instrumentation.Models.AgE5270B.Primitives.ServiceInterface.SmuDescriptor.Parse(unit), Mode = mode, Function = function });
             return setup;
         }
 
         public static B2900A.IvTracerTestSetup AgB2900A(params (string Unit, SmuOutputMode Mode, SmuOutputFunction Function)[] rows)
         {
             var setup = new B2900A.IvTracerTestSetup();
-            foreach (var row in Rows(rows))
-            {
-                setup.Tracer.ChannelConfiguration.Add(new B2900A.SmuChannelAssignment { Unit = Agilent.B1500.Instrumentation.Models.AgB2900A.Primitives.ServiceInterface.SmuDescriptor.Parse(row.Unit), Mode = row.Mode, Function = row.Function });
-            }
-            Fill(setup.Tracer);
+            Fill(setup.Tracer, rows, (unit, mode, function) => new B2900A.SmuChannelAssignment { Unit = Agilent.B1500.Instrumentation.Models.AgB2900A.Primitives.ServiceInterface.SmuDescriptor.Parse(unit), Mode = mode, Function = function });
             return setup;
         }
 
@@ -89,8 +78,13 @@ namespace Transformation.Tests
             return new SmuSweepChannelSetting { Start = Q(start), Stop = Q(stop), Compliance = Q(compliance) };
         }
 
-        static void Fill<T>(IvTracer<T> tracer) where T : new()
+        static void Fill<T, TAssignment>(IvTracer<T> tracer, (string Unit, SmuOutputMode Mode, SmuOutputFunction Function)[] rows, Func<string, SmuOutputMode, SmuOutputFunction, TAssignment> assign)
+            where T : List<TAssignment>, new()
         {
+            foreach (var row in Rows(rows))
+            {
+                tracer.ChannelConfiguration.Add(assign(row.Unit, row.Mode, row.Function));
+            }
             tracer.PrimarySweep = new SmuPrimarySweepSetting
             {
                 Channel = Channel<ISmuPrimarySweepChannelSetting>("SMU1", SmuOutputMode.Voltage, Sweep(0, 5, 0.1)),
