@@ -109,12 +109,12 @@ namespace Agilent.B1500.Test.Products.Transformation
 
         private void Transcribe(IIvTracer<double,double> original, IMultiChannelIvSweepScriptFunction transcription)
         {
-            // With no primary sweep channel, the surrogate unit supplies the primary sweep: its
-            // bias value when biases exist, else the secondary sweep when the surrogate drives it.
+            // With no primary sweep channel, the surrogate unit supplies the primary sweep: the
+            // secondary sweep when the surrogate drives it, else its bias value when biases exist.
             if (original.PrimarySweep.Channel.IsNull && this.primarySurrogate != null)
             {
                 var n = original.Bias.Count;
-                if (n == 0)
+                if (n == 0 || original.SecondarySweep.Channel.Unit.Equals(this.primarySurrogate))
                 {
                     if (original.SecondarySweep.Channel.Unit.Equals(this.primarySurrogate))
                     {

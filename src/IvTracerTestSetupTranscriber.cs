@@ -118,9 +118,9 @@ namespace Agilent.B1500.Test.Products.Transformation
                 // Primary sweep over in-parallel(open) channels
                 int countOfInparallel = original.Bias.Count;
 
-                // With no biases, the primary is taken from the secondary sweep only when that
-                // channel is the surrogate. Otherwise the primary script is left as it is.
-                if (countOfInparallel == 0)
+                // The primary is taken from the secondary sweep when that channel is the surrogate.
+                // With no biases and another surrogate, the primary script is left as it is.
+                if (countOfInparallel == 0 || original.SecondarySweep.Channel.Unit.Equals(primarySurrogate))
                 {
                     // Secondary sweep over in-parallel(open) channel
                     if (original.SecondarySweep.Channel.Unit.Equals(primarySurrogate))

@@ -66,6 +66,14 @@ namespace Transformation.Tests
 
             Assert.Equal(new[] { OutputFunction.Constant, OutputFunction.PrimarySweep }, result.ChannelDefinition.Select(smu => smu.Function));
             Assert.Equal(1.5, Assert.Single(result.Function.Sweep.Primary.Sequence).VSweep.Start.Value);
+
+            // With only a secondary sweep channel to stand in, the current bias is no primary.
+            setup = AgE5270B(("SMU2", SmuOutputMode.Voltage, SmuOutputFunction.SecondarySweep), ("SMU3", SmuOutputMode.Current, SmuOutputFunction.Constant));
+            setup.Tracer.PrimarySweep = new SmuPrimarySweepSetting();
+            setup.Tracer.Bias = new SmuBiasSetting { Bias("SMU3", SmuOutputMode.Current, 1e-3, 5) };
+
+            var sweep = Assert.Single(((E5270B.MultiChannelIvSweepTestSetup)Transform(setup)).Function.Sweep.Primary.Sequence).VSweep;
+            Assert.Equal((0, 2), (sweep.Start.Value, sweep.Stop.Value));
         }
 
         [Fact]

@@ -107,16 +107,20 @@ namespace Transformation.Tests
             Assert.Equal((0.0, SweepMode.SingleLocus), (result.Function.Timing.HoldTime.Value, primary.Locus));
         }
 
-        [Fact]
-        public void Without_biases_the_secondary_sweep_becomes_the_primary_sweep()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Secondary_sweep_channel_standing_in_becomes_the_primary_sweep_with_or_without_current_biases(bool currentBias)
         {
-            var setup = Generic(("SMU2", SmuOutputMode.Voltage, SmuOutputFunction.SecondarySweep));
+            var setup = currentBias
+                ? Generic(("SMU2", SmuOutputMode.Voltage, SmuOutputFunction.SecondarySweep), ("SMU3", SmuOutputMode.Current, SmuOutputFunction.Constant))
+                : Generic(("SMU2", SmuOutputMode.Voltage, SmuOutputFunction.SecondarySweep));
             setup.Tracer.PrimarySweep = new SmuPrimarySweepSetting();
-            setup.Tracer.Bias = new SmuBiasSetting();
+            setup.Tracer.Bias = currentBias ? new SmuBiasSetting { Bias("SMU3", SmuOutputMode.Current, 1e-3, 5) } : new SmuBiasSetting();
 
             var result = Run(setup);
 
-            Assert.Equal(OutputFunction.PrimarySweep, Assert.Single(result.ChannelDefinition).Function);
+            Assert.Equal(OutputFunction.PrimarySweep, result.ChannelDefinition[0].Function);
             var primary = result.Function.Sweep.Primary;
             Assert.Equal(3, primary.Step.Value);
             var sweep = Assert.Single(primary.Sequence).VSweep;
