@@ -120,7 +120,8 @@ namespace Transformation.Tests
 
             var result = Run(setup);
 
-            Assert.Equal(OutputFunction.PrimarySweep, result.ChannelDefinition[0].Function);
+            var functions = currentBias ? new[] { OutputFunction.PrimarySweep, OutputFunction.Constant } : new[] { OutputFunction.PrimarySweep };
+            Assert.Equal(functions, result.ChannelDefinition.Select(smu => smu.Function));
             var primary = result.Function.Sweep.Primary;
             Assert.Equal(3, primary.Step.Value);
             var sweep = Assert.Single(primary.Sequence).VSweep;
