@@ -41,14 +41,14 @@ namespace Agilent.B1500.Test.Products.Transformation
 			return transcription;
 		}
 		//----------------------------------------------------------
-		private static readonly char[] signCharactors = {'+', '-'};
+		private static readonly char[] signCharacters = {'+', '-'};
 		//----------------------------------------------------------
 		private static string TrimOperand(string operand)
 		{
 			operand = operand.Trim();
 			// Operands starting with a sign are wrapped in parentheses, so "-V1" becomes "(-V1)".
 			// This stops "a - -V1" from running two operators together in the macro text.
-			return (operand.IndexOfAny(signCharactors) != 0) ? operand : new StringBuilder(operand.Length + 2).Append('(').Append(operand).Append(')').ToString();
+			return (operand.IndexOfAny(signCharacters) != 0) ? operand : new StringBuilder(operand.Length + 2).Append('(').Append(operand).Append(')').ToString();
 		}
 		//----------------------------------------------------------
 		private void Transcribe(TS::IvTracerTestSetup original, PS::MultiChannelIvSweepTestSetup transcription)

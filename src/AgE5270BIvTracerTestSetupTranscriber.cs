@@ -85,7 +85,7 @@ namespace Agilent.B1500.Test.Products.Transformation
         {
             operand = operand.Trim();
             return
-                operand.IndexOfAny(signCharactors) != 0
+                operand.IndexOfAny(signCharacters) != 0
                 ? operand
                 : new System.Text.StringBuilder(operand.Length + 2).Append('(').Append(operand).Append(')').ToString();
         }
@@ -622,6 +622,6 @@ namespace Agilent.B1500.Test.Products.Transformation
         private Pri.SmuDescriptor primarySurrogate;
         private readonly ITracerTestOptions options;
 
-        private static readonly char[] signCharactors = { '+', '-', };
+        private static readonly char[] signCharacters = { '+', '-', };
     } // end of AgE5270BIvTracerTestSetupTranscriber
 } // end of namespace

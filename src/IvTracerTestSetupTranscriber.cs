@@ -178,7 +178,7 @@ namespace Agilent.B1500.Test.Products.Transformation
         {
             // Trims the operand, then parenthesizes it if it starts with a sign, so "Id * -Vd"
             // becomes "Id * (-Vd)". A null operand throws here.
-            if ((operand = operand.Trim()).IndexOfAny(signCharactors) == 0)
+            if ((operand = operand.Trim()).IndexOfAny(signCharacters) == 0)
             {
                 return new StringBuilder(operand.Length + 2).Append('(').Append(operand).Append(')').ToString();
             }
@@ -653,7 +653,7 @@ namespace Agilent.B1500.Test.Products.Transformation
         /// <summary>
         /// Leading characters that make an operand need parentheses.
         /// </summary>
-        static char[] signCharactors = new char[] { '+', '-' };
+        static char[] signCharacters = new char[] { '+', '-' };
         /// <summary>
         /// Set while channels are transcribed, and null when a real primary sweep exists or no
         /// candidate channel is found.
