@@ -170,11 +170,9 @@ namespace Agilent.B1500.Test.Products.Transformation
 			// Interlaced sweeps insert (interlacing - 1) extra points between each pair of nominal
 			// steps, so 5 steps with interlacing 3 give 5 + 4 * 2 = 13 points. An interlacing
 			// count of 1 leaves the step count unchanged.
-			double sweepCount    = original.Common.StepCount.Value;
+			double stepCount   = original.Common.StepCount.Value;
 			double interlacing = original.Common.InterlacingCount.Value;
-			double step        = (sweepCount + (sweepCount - 1) * (interlacing - 1)); 
-			
-			transcription.Step   = Qualify(step); 
+			transcription.Step = Qualify(stepCount + (stepCount - 1) * (interlacing - 1));
 
 			SweepMode mode = new TS::SweepModeDescriptorMap().Map(original.Common.Mode);
 			transcription.Locus = mode.Locus;

@@ -97,13 +97,13 @@ namespace Agilent.B1500.Test.Products.Transformation
             for (int index = 0; index < original.Count; ++index)
 			{
 				SmuChannelAssignment resource = original[index];
-				var proxy = transcription.AddSmu(Pri.SmuDescriptor.Parse(resource.Unit.Name));
-				proxy.IName = resource.IName;
-				proxy.VName = resource.VName;
-				proxy.Mode = Translate(resource.Mode);
+				var smu = transcription.AddSmu(Pri.SmuDescriptor.Parse(resource.Unit.Name));
+				smu.IName = resource.IName;
+				smu.VName = resource.VName;
+				smu.Mode = Translate(resource.Mode);
 				// The surrogate unit is promoted to primary sweep here so that the channel
 				// definition and the sweep script agree on which SMU sweeps first.
-				proxy.Function = Translate(resource.Unit.Equals(this.primarySurrogate) ? SmuOutputFunction.PrimarySweep : resource.Function);
+				smu.Function = Translate(resource.Unit.Equals(this.primarySurrogate) ? SmuOutputFunction.PrimarySweep : resource.Function);
 			}
 		}
 
@@ -164,11 +164,11 @@ namespace Agilent.B1500.Test.Products.Transformation
 
         private static void Transcribe(ISmuPrimarySweepSetting original, IPrimaryMultiChannelIvSweepScript transcription)
         {
-            double paramCount = original.Common.StepCount.Value;
+            double stepCount = original.Common.StepCount.Value;
             double interlacingCount = original.Common.InterlacingCount.Value;
             // With interlacing, each gap between nominal points gets extra points; e.g. 11 steps
             // with interlacing 3 gives 11 + 10 * 2 = 31 points.
-            transcription.Step = Qualify(paramCount + (paramCount - 1.0) * (interlacingCount - 1.0));
+            transcription.Step = Qualify(stepCount + (stepCount - 1.0) * (interlacingCount - 1.0));
             SweepMode mode = new Mapper().Map(original.Common.Mode);
             transcription.Locus = mode.Locus;
             transcription.Scale 
@@ -348,11 +348,11 @@ namespace Agilent.B1500.Test.Products.Transformation
 		{
             for (int index = 0; index < transcription.Count; ++index)
             {
-                var proxy = transcription[index].Pulse;
-                var setting = FindPulseChannelSetting(original, proxy.SmuDscr);
+                var pulse = transcription[index].Pulse;
+                var setting = FindPulseChannelSetting(original, pulse.SmuDscr);
                 if (setting != null)
                 {
-                    Transcribe(setting, proxy);
+                    Transcribe(setting, pulse);
                 }
             }
 		}
@@ -512,9 +512,9 @@ namespace Agilent.B1500.Test.Products.Transformation
 		{
             if (!original.PrimarySweep.Channel.IsNull)
             {
-                var armer = original.PrimarySweep.Channel.Function;
-                if (armer.PowerCompliance.Value != 0.0
-                 || armer.OutputVoltageComparison.Value != 0.0
+                var setting = original.PrimarySweep.Channel.Function;
+                if (setting.PowerCompliance.Value != 0.0
+                 || setting.OutputVoltageComparison.Value != 0.0
                 )
                 {
                     return SweepStopCriterion.SkipAnyAbnormal;
@@ -522,9 +522,9 @@ namespace Agilent.B1500.Test.Products.Transformation
             }
             if (!original.SecondarySweep.Channel.IsNull)
             {
-                var armer = original.SecondarySweep.Channel.Function;
-                if (armer.PowerCompliance.Value != 0.0
-                 || armer.OutputVoltageComparison.Value != 0.0
+                var setting = original.SecondarySweep.Channel.Function;
+                if (setting.PowerCompliance.Value != 0.0
+                 || setting.OutputVoltageComparison.Value != 0.0
                 )
                 {
                     return SweepStopCriterion.SkipAnyAbnormal;
@@ -532,8 +532,8 @@ namespace Agilent.B1500.Test.Products.Transformation
             }
             for (int index=0; index<original.Bias.Count; ++index)
             {
-                var armer = original.Bias[index].Function;
-                if (armer.OutputVoltageComparison.Value != 0.0)
+                var setting = original.Bias[index].Function;
+                if (setting.OutputVoltageComparison.Value != 0.0)
                 {
                     return SweepStopCriterion.SkipAnyAbnormal;
                 }

@@ -53,16 +53,16 @@ namespace Agilent.B1500.Test.Products.Transformation
             // bias, port and pulse sequences by SMU.
             transcription.DefineChannels();
 
-            IIvTracer<double, double> tra = original;
+            IIvTracer<double, double> tracer = original;
 
             // Data process
-            this.Transcribe(tra.Arithmetics, transcription.DataProcessDefinition);
+            this.Transcribe(tracer.Arithmetics, transcription.DataProcessDefinition);
 
             // Script profiles
-            this.Transcribe(tra, transcription.Function);
+            this.Transcribe(tracer, transcription.Function);
 
             // Summary Script
-            Transcribe(tra.ScopeSetting, transcription.Output);
+            Transcribe(tracer.ScopeSetting, transcription.Output);
         }
 
         void Transcribe(IArithmeticOperationSetting original, DataProcessDefinition transcription)
