@@ -123,8 +123,7 @@ namespace Agilent.B1500.Test.Products.Transformation
 			// primary sweep is left as created.
 			if(originalSweeper.PrimarySweep.Channel.IsNull && this.primarySurrogate != null)
 			{
-				int count = originalSweeper.Bias.Count;
-				if(count == 0)
+				if(originalSweeper.Bias.Count == 0)
 				{
 					if(originalSweeper.SecondarySweep.Channel.Unit.Equals(this.primarySurrogate))
 						Transcribe(originalSweeper.SecondarySweep, transcription.Sweep.Primary);
@@ -289,7 +288,7 @@ namespace Agilent.B1500.Test.Products.Transformation
 			transcription.Mode = HsAdcAveragingSetup.AveragingMode.Manual;
 			// Pulsed runs force an averaging coefficient of 1. Otherwise the aperture time value
 			// becomes the manual averaging coefficient.
-			transcription.Averaging.Coeff = original.Pulsed ? (IQualifiedDouble)new QualifiedDouble(1.0) : new QualifiedDouble(original.Step.ApertureTime.Value);
+			transcription.Averaging.Coeff = original.Pulsed ? new QualifiedDouble(1.0) : new QualifiedDouble(original.Step.ApertureTime.Value);
 		}
 		//----------------------------------------------------------
 		private static void Transcribe(IIvTracer<double, double> original, IMultiChannelIvPulseScript transcription)

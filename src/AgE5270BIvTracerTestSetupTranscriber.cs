@@ -113,8 +113,7 @@ namespace Agilent.B1500.Test.Products.Transformation
             // secondary sweep when the surrogate drives it, else its bias value when biases exist.
             if (original.PrimarySweep.Channel.IsNull && this.primarySurrogate != null)
             {
-                var n = original.Bias.Count;
-                if (n == 0 || original.SecondarySweep.Channel.Unit.Equals(this.primarySurrogate))
+                if (original.Bias.Count == 0 || original.SecondarySweep.Channel.Unit.Equals(this.primarySurrogate))
                 {
                     if (original.SecondarySweep.Channel.Unit.Equals(this.primarySurrogate))
                     {
